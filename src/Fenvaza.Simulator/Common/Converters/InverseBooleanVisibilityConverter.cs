@@ -1,0 +1,21 @@
+using System;
+using System.Windows;
+using System.Windows.Data;
+
+namespace Fenvaza.Simulator.Common.Converters
+{
+    public class InverseBooleanVisibilityConverter : IValueConverter
+    {
+       public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            var boolValue = (bool)value;
+            var boolInvertValue = !boolValue;
+            return boolInvertValue ? Visibility.Visible : Visibility.Collapsed;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}
