@@ -75,7 +75,7 @@ namespace Fenvaza.Simulator.Services.AcquisitionSimulatorService
 
             EstimatedTime = dataset.AcquisitionReporter.EstimatedTime;
 
-            var interval = TimeSpan.FromMilliseconds(0.5);
+            var interval = TimeSpan.FromMilliseconds(1);
 
             startTime = DateTime.Now.TimeOfDay;
 

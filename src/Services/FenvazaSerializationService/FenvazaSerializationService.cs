@@ -9,7 +9,6 @@ using Fenvaza.Simulator.FenvazaModel.Fenvaza;
 using Fenvaza.Simulator.FenvazaModel.Fenvaza.AboutModel;
 using Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel;
 using Fenvaza.Simulator.FenvazaModel.Fenvaza.HealthCheckModel;
-using Fenvaza.Simulator.SimulatorSettings.AcquisitionProperties;
 using Fenvaza.Simulator.SimulatorSettings.Dataset;
 
 namespace Fenvaza.Simulator.Services.FenvazaSerializationService

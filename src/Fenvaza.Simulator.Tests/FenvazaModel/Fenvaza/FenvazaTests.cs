@@ -4,8 +4,6 @@ using Fenvaza.Interface;
 using Fenvaza.Interface.Dataset;
 
 using global::Fenvaza.Interface.Dataset.Results;
-using Fenvaza.Interface.Dataset.Samples;
-using Fenvaza.Interface.Dataset.SampleType;
 using Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel;
 using global::Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel.ResultsModel.ImageResultModel;
 using global::Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel.ResultsModel.Results;

@@ -4,7 +4,6 @@ using System.Linq;
 
 using Fenvaza.Interface.Dataset;
 using Fenvaza.Interface.Dataset.AcquisitionReporter;
-using Fenvaza.Interface.Dataset.Multivalues;
 using Fenvaza.Interface.Dataset.Parameters;
 using Fenvaza.Interface.Dataset.Results;
 

@@ -9,6 +9,8 @@ using Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel.AcquisitionReporterMod
 
 namespace Fenvaza.Simulator.SimulatorSettings.Dataset
 {
+    using AcquisitionReporter = FenvazaModel.Fenvaza.DatasetModel.AcquisitionReporterModel.AcquisitionReporter;
+
     public class DatasetViewModel : ViewModelBase
     {
         private FenvazaModel.Fenvaza.DatasetModel.Dataset dataset;

@@ -5,16 +5,12 @@ using Fenvaza.Interface;
 using Fenvaza.Interface.ApplicationLogger;
 using Fenvaza.Interface.Dataset;
 using Fenvaza.Interface.Dataset.AcquisitionReporter;
-using Fenvaza.Interface.Dataset.Multivalues;
 using Fenvaza.Interface.Dataset.Parameters;
 using Fenvaza.Interface.Dataset.Results;
-using Fenvaza.Interface.Dataset.Samples;
-using Fenvaza.Interface.Dataset.SampleType;
 
 using global::Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel.AcquisitionReporterModel;
 using global::Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel.ResultsModel.ImageResultModel;
 using global::Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel.ResultsModel.Results;
-using global::Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel.SampleModel.Sample;
 using global::Fenvaza.Simulator.Services.AcquisitionSimulatorService.Ts.Fenvaza.Interface.AcquisitionSimulatorService;
 
 using NUnit;

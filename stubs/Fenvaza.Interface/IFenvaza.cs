@@ -1,0 +1,47 @@
+// Stand-in for the host's plug-in SDK (Fenvaza.Interface), which is not to be had:
+// only the members that the plug-in, its tests and the example host call through it.
+using System;
+using Fenvaza.Interface.About;
+using Fenvaza.Interface.Dataset;
+using Fenvaza.Interface.HealthCheck;
+
+namespace Fenvaza.Interface
+{
+    public interface IFenvaza
+    {
+        IAbout About { get; }
+        IHealthCheck HealthCheck { get; }
+        IDataset CreateDataset(string workspace);
+    }
+}
+
+namespace Fenvaza.Interface.About
+{
+    public interface IAbout
+    {
+    }
+}
+
+namespace Fenvaza.Interface.ApplicationLogger
+{
+    public interface IApplicationLogger
+    {
+        void LogInfo(string message, string details = null);
+        void LogError(string message, Exception exception);
+    }
+}
+
+namespace Fenvaza.Interface.HealthCheck
+{
+    public enum HealthStatus
+    {
+        Nominal,
+        NominalNotConnected,
+        Warning,
+        Failure
+    }
+
+    public interface IHealthCheck
+    {
+    }
+}
