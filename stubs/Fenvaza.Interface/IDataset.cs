@@ -34,6 +34,9 @@ namespace Fenvaza.Interface.Dataset
 
     public interface ISetupResults
     {
+        double? ImageHorizontalFieldWidthMeters { get; }
+        int? ResolutionWidth { get; }
+        int? ResolutionHeight { get; }
     }
 
     public interface IAcquisitionParameters

@@ -39,6 +39,7 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel.ResultsModel.Resul
             new Dictionary<Guid, IChannelMetadata>();
 
         public List<IResultFile> ExtraFiles { get; } = new List<IResultFile>();
+        [System.Runtime.Serialization.IgnoreDataMember]
         public IEnumerable<IChannelGroup> ChannelGroupList { get; } = new List<IChannelGroup>();
 
         public IImageResult GetImageResult(Guid imageResultId)
