@@ -270,7 +270,7 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel
                 }
             }
 
-            else if (results.ChannelList.Count() > numberOfChannels)
+            else if (results.ChannelList.Count() >= numberOfChannels)
             {
                 channelsToAcquire.Clear();
                 for (var i = 0; i < numberOfChannels; i++)
