@@ -26,7 +26,7 @@ namespace Fenvaza.Interface
         }
 
         [TearDown]
-        public void TearDown()
+        public virtual void TearDown()
         {
             (fenvaza as IDisposable)?.Dispose();
         }

@@ -8,6 +8,10 @@ namespace Fenvaza.Interface.Dataset.Parameters
     public interface IDataSetParameters
     {
         IDwellTime DwellTime { get; }
+        IElements Elements { get; }
+        IAcquisitionMode AcquisitionMode { get; }
+        IBseThreshold BseThreshold { get; }
+        bool IsValid { get; }
     }
 
     public interface IDataSetParameter
@@ -24,10 +28,12 @@ namespace Fenvaza.Interface.Dataset.Parameters
 
     public interface IElements : IDataSetParameter
     {
+        void SetElements(List<string> elements);
     }
 
     public interface IAcquisitionMode : IDataSetParameter
     {
+        string Value { get; set; }
     }
 
     public interface IXRaySpacing : IDataSetParameter
@@ -40,6 +46,7 @@ namespace Fenvaza.Interface.Dataset.Parameters
 
     public interface IBseThreshold : IDataSetParameter
     {
+        double Value { get; set; }
     }
 
     public interface ITileImageHFW : IDataSetParameter

@@ -30,6 +30,7 @@ namespace Fenvaza.Interface.Dataset
         ISetupResults Setup();
         List<Guid> Acquire(IAcquisitionParameters acquisitionParameters);
         void Stop();
+        void Reset();
     }
 
     public interface ISetupResults
@@ -73,6 +74,7 @@ namespace Fenvaza.Interface.Dataset.AcquisitionReporter
     {
         TimeSpan EstimatedTime { get; }
         AcquisitionState AcquisitionState { get; }
+        TimeSpan EstimatedTimeLeft { get; }
         event EventHandler StateChanged;
     }
 }

@@ -12,6 +12,10 @@ namespace Fenvaza.Interface
         IAbout About { get; }
         IHealthCheck HealthCheck { get; }
         IDataset CreateDataset(string workspace);
+        IDataset CreateDataset(Guid templateDatasetId, string workspace);
+        IDataset GetDataset(Guid datasetId, string workspace);
+        void Reset();
+        event EventHandler ResetInitiated;
     }
 }
 
@@ -19,6 +23,12 @@ namespace Fenvaza.Interface.About
 {
     public interface IAbout
     {
+        string FenvazaName { get; }
+        Version FenvazaVersion { get; }
+        string ApplicationName { get; }
+        Version ApplicationVersion { get; }
+        string[] DetectorModels { get; }
+        string SelectedDetector { get; }
     }
 }
 
@@ -43,5 +53,9 @@ namespace Fenvaza.Interface.HealthCheck
 
     public interface IHealthCheck
     {
+        HealthStatus Status { get; }
+        string Hint { get; }
+        event EventHandler StatusChanged;
+        event EventHandler HintChanged;
     }
 }

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 
 using Fenvaza.Interface;
+using Fenvaza.Interface.HealthCheck;
+using Fenvaza.Simulator.SimulatorSettings.HealthCheck;
 
 using NUnit;
 using NUnit.Framework;
@@ -24,6 +27,21 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.HealthCheckModel
         {
             serviceLocatorStub = MockRepository.GenerateStub<IServiceLocator>();
             return new Fenvaza(this.applicationLoggerStub);
+        }
+
+        [Test]
+        public void StatusSetThroughViewModelSetsItsHintAndRaisesChanges()
+        {
+            var changes = new List<string>();
+            fenvaza.HealthCheck.StatusChanged += (sender, args) => changes.Add("Status");
+            fenvaza.HealthCheck.HintChanged += (sender, args) => changes.Add("Hint");
+            var viewModel = new HealthCheckViewModel((HealthCheck)fenvaza.HealthCheck);
+
+            viewModel.Status = HealthStatus.Failure;
+
+            Assert.AreEqual(HealthStatus.Failure, fenvaza.HealthCheck.Status);
+            Assert.AreEqual("Please check the FENVAZA connection and try again.", fenvaza.HealthCheck.Hint);
+            CollectionAssert.AreEqual(new[] { "Status", "Hint" }, changes);
         }
     }
 }
