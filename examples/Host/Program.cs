@@ -3,7 +3,6 @@
 // (with the image file given as first argument as input image, if any), prints the results and
 // disposes the Fenvaza, which saves its state to fdisettings.xml in the working folder.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Fenvaza.Interface.ApplicationLogger;
 using Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Fenvaza.Interface;
 using Fenvaza.Interface.Dataset;
@@ -62,7 +63,7 @@ namespace Fenvaza.Simulator
 
 		protected static AcquisitionParameters WithInputImages(params string[] inputImageFiles)
 		{
-			return new AcquisitionParameters { InputImageFiles = new System.Collections.Generic.List<string>(inputImageFiles) };
+			return new AcquisitionParameters { InputImageFiles = new List<string>(inputImageFiles) };
 		}
 	}
 }

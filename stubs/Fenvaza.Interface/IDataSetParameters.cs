@@ -1,6 +1,5 @@
 // Stand-in for the host's plug-in SDK (Fenvaza.Interface), which is not to be had:
 // only the members that the plug-in, its tests and the example host call through it.
-using System;
 using System.Collections.Generic;
 
 namespace Fenvaza.Interface.Dataset.Parameters
