@@ -253,6 +253,7 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel
             var numberOfChannels = e.Data;
             if (results.ChannelList.Count() < numberOfChannels)
             {
+                channelsToAcquire = results.ChannelList.ToList();
                 var numberOfChannelsToAdd = numberOfChannels - results.ChannelList.Count();
                 for (var i = 0; i < numberOfChannelsToAdd; i++)
                 {

@@ -171,6 +171,13 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel
 			dataset.Acquire(WithInputImages());
 
 			CollectionAssert.AreEqual(new[] { 4, 3, 2 }, results.ChannelList.Select(id => results.ImageResultsByChannelId[id].Count()));
+
+			reporter.NumberOfChannels = 1;
+			dataset.Acquire(WithInputImages());
+			reporter.NumberOfChannels = 4;
+			dataset.Acquire(WithInputImages());
+
+			CollectionAssert.AreEqual(new[] { 6, 4, 3, 1 }, results.ChannelList.Select(id => results.ImageResultsByChannelId[id].Count()));
 		}
 
 		[Test]
