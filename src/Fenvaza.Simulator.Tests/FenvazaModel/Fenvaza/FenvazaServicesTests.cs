@@ -85,6 +85,12 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza
 			restored.Acquire(WithInputImages());
 
 			Assert.AreEqual(2, restored.Results.ImageResultsByChannelId[channelId].Count());
+
+			restored.Parameters.DwellTime.Value = 7;
+
+			Assert.IsFalse(restored.Parameters.IsValid);
+			Assert.IsFalse(restored.CanAcquire);
+			Assert.AreEqual("Dwell time must be smaller than 1s\n", restored.CanAcquireHint);
 		}
 	}
 }

@@ -180,6 +180,7 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel
             acquisitionReporter.NumberOfChannelsChanged += AcquisitionReporter_NumberOfChannelsChanged;
             AcquisitionSimulatorService.StateChanged += AcquisitionSimulatorService_StateChanged;
             AcquisitionSimulatorService.SetupStateChanged += AcquisitionSimulatorService_SetupStateChanged;
+            ((SimulatorDataSetParameters)Parameters).ParametersAreValidChanged += OnDataSetParametersAreValidChanged;
         }
 
         public Dataset(Guid id)

@@ -95,7 +95,7 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel.Parameters
         /// </summary>
         public event EventHandler ParametersAreValidChanged;
 
-        private readonly List<IDataSetParameter> parameters = new List<IDataSetParameter>();
+        private List<IDataSetParameter> parameters = new List<IDataSetParameter>();
         private Dictionary<Type, string> validationErrors = new Dictionary<Type, string>();
 
         public SimulatorDataSetParameters()
@@ -162,6 +162,23 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel.Parameters
             bseHighVoltage.IsValidHintChanged += ParameterOnIsValidHintChanged;
             parameters.Add(bseHighVoltage);
 
+        }
+
+        [OnDeserialized]
+        void OnDeserialized(StreamingContext context)
+        {
+            parameters = new List<IDataSetParameter>
+            {
+                dwellTime, elements, acquisitionMode, xraySpacing, grainSize, bseThreshold, tileImageHfw,
+                systemInfo, processingRecipe, externalDatasetId, bseDwellTime, bseHighVoltage
+            };
+            validationErrors = new Dictionary<Type, string>();
+            foreach (SimulatorDataSetParameter parameter in parameters)
+            {
+                parameter.IsValidChanged += ParameterOnIsValidChanged;
+                parameter.IsValidHintChanged += ParameterOnIsValidHintChanged;
+                ParameterOnIsValidHintChanged(parameter, EventArgs.Empty);
+            }
         }
         
         void ParameterOnIsValidHintChanged(object sender, EventArgs e)
