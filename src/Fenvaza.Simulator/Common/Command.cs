@@ -120,10 +120,19 @@ namespace Fenvaza.Simulator.Common
         /// </summary>
         protected void SetCursor()
         {
-            Application.Current.Dispatcher.Invoke(new Action(() =>
+            var action = new Action(() =>
             {
                 Mouse.OverrideCursor = Cursors.Wait;
-            }));
+            });
+            // A background thread does not wait here: the UI thread may be waiting for it (see Execute).
+            if (Application.Current.Dispatcher.CheckAccess())
+            {
+                action();
+            }
+            else
+            {
+                Application.Current.Dispatcher.BeginInvoke(action);
+            }
         }
 
         /// <summary>
@@ -131,10 +140,19 @@ namespace Fenvaza.Simulator.Common
         /// </summary>
         protected void UnsetCursor()
         {
-            Application.Current.Dispatcher.Invoke(new Action(() =>
+            var action = new Action(() =>
             {
                 Mouse.OverrideCursor = null;
-            }));
+            });
+            // A background thread does not wait here: the UI thread may be waiting for it (see Execute).
+            if (Application.Current.Dispatcher.CheckAccess())
+            {
+                action();
+            }
+            else
+            {
+                Application.Current.Dispatcher.BeginInvoke(action);
+            }
         }
     }
 }

@@ -103,6 +103,16 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel
 			Assert.AreEqual(TimeSpan.Zero, dataset.AcquisitionReporter.EstimatedTimeLeft);
 			Assert.AreEqual(AcquisitionState.Ready, dataset.AcquisitionReporter.AcquisitionState);
 			Assert.IsTrue(dataset.CanAcquire);
+
+			var simulatorResults = (ResultsModel.Results.Results)results;
+			var lastImageResult = simulatorResults.ImageResult;
+			Assert.IsNull(results.GetImageResult(Guid.NewGuid()));
+			Assert.AreSame(lastImageResult, simulatorResults.ImageResult);
+
+			var firstChannelId = results.ChannelList.First();
+			simulatorResults.ClearChannels();
+			simulatorResults.AddChannel(firstChannelId, results.ChannelMetadaByChannelId[firstChannelId]);
+			CollectionAssert.AreEqual(new[] { firstChannelId }, results.ChannelList);
 		}
 
 		[Test]

@@ -46,7 +46,7 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel.ResultsModel.Resul
         {
             foreach (var channelList in ImageResultsByChannelId.Values)
             {
-                imageResult = channelList.FirstOrDefault(imgResult => imgResult.Id == imageResultId);
+                var imageResult = channelList.FirstOrDefault(imgResult => imgResult.Id == imageResultId);
 
                 if (imageResult != null)
                 {
@@ -67,7 +67,7 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel.ResultsModel.Resul
             }
 
             channels.Add(channelId);
-            ChannelMetadaByChannelId.Add(channelId, channelMetaData);
+            ChannelMetadaByChannelId[channelId] = channelMetaData;
             ChannelListChanged?.Invoke(this, EventArgs.Empty);
         }
 
