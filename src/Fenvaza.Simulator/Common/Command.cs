@@ -120,19 +120,10 @@ namespace Fenvaza.Simulator.Common
         /// </summary>
         protected void SetCursor()
         {
-            var action = new Action(() =>
+            InvokeOnUiThread(new Action(() =>
             {
                 Mouse.OverrideCursor = Cursors.Wait;
-            });
-            // A background thread does not wait here: the UI thread may be waiting for it (see Execute).
-            if (Application.Current.Dispatcher.CheckAccess())
-            {
-                action();
-            }
-            else
-            {
-                Application.Current.Dispatcher.BeginInvoke(action);
-            }
+            }));
         }
 
         /// <summary>
@@ -140,11 +131,18 @@ namespace Fenvaza.Simulator.Common
         /// </summary>
         protected void UnsetCursor()
         {
-            var action = new Action(() =>
+            InvokeOnUiThread(new Action(() =>
             {
                 Mouse.OverrideCursor = null;
-            });
-            // A background thread does not wait here: the UI thread may be waiting for it (see Execute).
+            }));
+        }
+
+        /// <summary>
+        /// Runs the action at once on the UI thread; a background thread does not wait for it,
+        /// since the UI thread may be waiting for that thread (see Execute).
+        /// </summary>
+        private static void InvokeOnUiThread(Action action)
+        {
             if (Application.Current.Dispatcher.CheckAccess())
             {
                 action();
