@@ -10,10 +10,10 @@ namespace Fenvaza.Simulator
     {
         static private string _defaultSimulatedImagePath = Path.Combine(GetExecutingDir(), "VeloxSimulationImage512x512 Int normalized.tif");
         static private string _simulatedImageFilePath = DefaultSimulatedImagePathExists() ? _defaultSimulatedImagePath : null;
-        static private double _horizontalFieldWith = 1;
+        static private double _horizontalFieldWidth = 1;
         private static bool supportsDatasetParameters = false;
 
-        private static bool acquisitionPropertyDwellAvailable = true;
+        private static bool acquisitionPropertyDwellTimeAvailable = true;
         private static bool acquisitionPropertyElementsAvailable = true;
         private static bool acquisitionPropertyAcquisitionModeAvailable = true;
         private static bool acquisitionPropertyXRaySpacingAvailable = true;
@@ -48,11 +48,11 @@ namespace Fenvaza.Simulator
         public static double HorizontalFieldWidth
         { 
             get { 
-                return _horizontalFieldWith; 
+                return _horizontalFieldWidth; 
             } 
             set
             {
-                _horizontalFieldWith = value;
+                _horizontalFieldWidth = value;
                 fenvazaSerializationService.SaveHorizontalFieldWidth();
             }
         }
@@ -72,10 +72,10 @@ namespace Fenvaza.Simulator
 
         public static bool AcquisitionPropertyAvailable_DwellTime
         {
-            get => acquisitionPropertyDwellAvailable;
+            get => acquisitionPropertyDwellTimeAvailable;
             set
             {
-                acquisitionPropertyDwellAvailable = value;
+                acquisitionPropertyDwellTimeAvailable = value;
                 fenvazaSerializationService.SaveAvailableAcquisitionProperties();
             }
         }

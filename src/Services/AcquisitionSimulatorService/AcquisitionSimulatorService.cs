@@ -27,7 +27,7 @@ namespace Fenvaza.Simulator.Services.AcquisitionSimulatorService
         private List<IImageResult> imageResultsList;
         private IEnumerable<IImageResult> imageResults;
         private IDataset currentDataset;
-        private Timer Timer;
+        private Timer timer;
         private IAcquisitionParameters acquisitionParameters;
         private IDataSetParameters datasetParameters;
 
@@ -81,7 +81,7 @@ namespace Fenvaza.Simulator.Services.AcquisitionSimulatorService
 
             imageResults = GetImageResults(channelsToAcquire, dataset.Results.ChannelMetadaByChannelId,
                 dataset.Results.ImageResultsByChannelId);
-            Timer = new Timer(TimerCallBack, acquireFinished, TimeSpan.Zero, interval);
+            timer = new Timer(TimerCallBack, acquireFinished, TimeSpan.Zero, interval);
 
             AcquisitionState = AcquisitionState.Acquiring;
 
@@ -131,9 +131,9 @@ namespace Fenvaza.Simulator.Services.AcquisitionSimulatorService
 
         public void Stop()
         {
-            if (Timer != null)
+            if (timer != null)
             {
-                Timer.Dispose();
+                timer.Dispose();
                 acquireFinished.Set();
             }
 
@@ -151,7 +151,7 @@ namespace Fenvaza.Simulator.Services.AcquisitionSimulatorService
                 return;
             }
 
-            Timer.Dispose();
+            timer.Dispose();
 
             EstimatedTimeLeft = TimeSpan.Zero;
             wait.Set();

@@ -20,7 +20,7 @@ namespace Fenvaza.Simulator.Services.AcquisitionSimulatorService
 	[TestFixture]
 	public class AcquisitionSimulatorServiceTests
 	{
-		#region policies
+		#region Fields
 		private AcquisitionSimulatorService acquisitionService;
 
 		private AcquisitionReporter reporter;

@@ -220,12 +220,12 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel
         {
             CanAcquireHint = null;
             CanAcquire = true;
-            var dataset=( SimulatorDataSetParameters)Parameters;
-            if (dataset.ValidationErrors.Count > 0)
+            var parameters = (SimulatorDataSetParameters)Parameters;
+            if (parameters.ValidationErrors.Count > 0)
             {
                 CanAcquire = false;
                 string message = "";
-                foreach (var validationError in dataset.ValidationErrors)
+                foreach (var validationError in parameters.ValidationErrors)
                 {
                     message += validationError + "\n";
                 }

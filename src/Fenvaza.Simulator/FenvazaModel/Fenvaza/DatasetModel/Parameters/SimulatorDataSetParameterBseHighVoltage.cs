@@ -14,7 +14,7 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel.Parameters
             set
             {
                 bseHighVoltage = value;
-                ValidateBseHighVoltageTime();
+                ValidateBseHighVoltage();
             }
         }
 
@@ -24,7 +24,7 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel.Parameters
             Value = 20000;
         }
         
-        void ValidateBseHighVoltageTime()
+        void ValidateBseHighVoltage()
         {
             if (Value <= 0)
             {

@@ -14,7 +14,7 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel.Parameters
             set
             {
                 bseThreshold = value;
-                ValidaBseThreshold();
+                ValidateBseThreshold();
             }
         }
 
@@ -24,7 +24,7 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel.Parameters
             Value = 0.12;
         }
 
-        void ValidaBseThreshold()
+        void ValidateBseThreshold()
         {
             if (Value < 0)
             {

@@ -23,7 +23,7 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel.Parameters
             set
             {
                 grainSize = value;
-                ValidaGrainSize();
+                ValidateGrainSize();
             }
         }
 
@@ -36,7 +36,7 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel.Parameters
         /// <summary>
         /// Check if the grain size value is valid.
         /// </summary>
-        void ValidaGrainSize()
+        void ValidateGrainSize()
         {
             if (Value < 0.000001)
             {

@@ -14,7 +14,7 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel.Parameters
             set
             {
                 tileImageHfw = value;
-                ValidateDwellTime();
+                ValidateTileImageHfw();
             }
         }
 
@@ -24,7 +24,7 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel.Parameters
             Value = 0.000050;
         }
         
-        void ValidateDwellTime()
+        void ValidateTileImageHfw()
         {
             if (Value <= 0)
             {

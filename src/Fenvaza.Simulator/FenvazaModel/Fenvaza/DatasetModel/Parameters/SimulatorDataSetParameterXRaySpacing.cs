@@ -23,7 +23,7 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel.Parameters
             set
             {
                 xraySpacing = value;
-                ValidaXRaySpacing();
+                ValidateXRaySpacing();
             }
         }
 
@@ -36,7 +36,7 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel.Parameters
         /// <summary>
         /// Check if the X-ray spacing value is valid.
         /// </summary>
-        void ValidaXRaySpacing()
+        void ValidateXRaySpacing()
         {
             if (Value < 0.000001)
             {
