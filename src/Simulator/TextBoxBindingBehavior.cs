@@ -46,7 +46,7 @@ namespace Fenvaza.Simulator
 
         private static void textBox_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Return || e.Key == Key.Return)
+            if (e.Key == Key.Return)
             {
                 var bindingExpression = GetBindingExpression(sender);
 
@@ -69,14 +69,12 @@ namespace Fenvaza.Simulator
         private static BindingExpression GetBindingExpression(object sender)
         {
             BindingExpression bindingExpression;
-            if (sender is TextBox)
+            if (sender is TextBox textBox)
             {
-                var textBox = (TextBox)sender;
                 bindingExpression = textBox.GetBindingExpression(TextBox.TextProperty);
             }
-            else if (sender is ComboBox)
+            else if (sender is ComboBox comboBox)
             {
-                var comboBox = (ComboBox)sender;
                 bindingExpression = comboBox.GetBindingExpression(ComboBox.TextProperty);
             }
             else

@@ -12,8 +12,6 @@ using Fenvaza.Simulator.FenvazaModel.Fenvaza;
 using Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel.ResultsModel.ImageResultModel;
 using Fenvaza.Simulator.Services.AcquisitionSimulatorService.Ts.Fenvaza.Interface.AcquisitionSimulatorService;
 using OpenCvSharp;
-using ImreadModes = OpenCvSharp.ImreadModes;
-using TimeSpan = System.TimeSpan;
 
 namespace Fenvaza.Simulator.Services.AcquisitionSimulatorService
 {
@@ -166,7 +164,7 @@ namespace Fenvaza.Simulator.Services.AcquisitionSimulatorService
                 throw new InvalidOperationException(@"Executing directory is null");
             }
 
-            imageResultFileName = @"EDS_Image_" + elementName + "_" + (acquisitionCount).ToString() + ".tif";
+            imageResultFileName = @"EDS_Image_" + elementName + "_" + acquisitionCount + ".tif";
             var newImagePath = Path.Combine(directoryPath + "\\simulatorData\\", imageResultFileName);
 
             // copy and rename images to match element and acquisition origin. 

@@ -9,8 +9,7 @@ namespace Fenvaza.Simulator.Common.Converters
        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             var boolValue = (bool)value;
-            var boolInvertValue = !boolValue;
-            return boolInvertValue ? Visibility.Visible : Visibility.Collapsed;
+            return !boolValue ? Visibility.Visible : Visibility.Collapsed;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

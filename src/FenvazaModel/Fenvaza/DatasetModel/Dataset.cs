@@ -369,7 +369,7 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel
             {
                 channelsToAcquire = results.ChannelList.ToList();
                 foreach (var channelId in results.ImageResultsByChannelId.Keys)
-                    imageResults?.Add(channelId, results.ImageResultsByChannelId[channelId].ToList());
+                    imageResults.Add(channelId, results.ImageResultsByChannelId[channelId].ToList());
             }
         }
 
