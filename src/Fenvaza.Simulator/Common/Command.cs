@@ -92,6 +92,11 @@ namespace Fenvaza.Simulator.Common
                 {
                     t.Wait();
                 }
+                else
+                {
+                    t.ContinueWith(task => FenvazaModel.Fenvaza.Fenvaza.Logger?.LogError(task.Exception.Message, task.Exception),
+                        TaskContinuationOptions.OnlyOnFaulted);
+                }
             }
         }
 

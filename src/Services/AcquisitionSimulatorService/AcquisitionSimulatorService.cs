@@ -29,7 +29,7 @@ namespace Fenvaza.Simulator.Services.AcquisitionSimulatorService
         private IAcquisitionParameters acquisitionParameters;
         private IDataSetParameters datasetParameters;
 
-        private TimeSpan startTime;
+        private DateTime startTime;
         public event EventHandler<Guid> SetupStateChanged;
         public event EventHandler EstimatedTimeLeftChanged;
         public event EventHandler StateChanged;
@@ -75,10 +75,11 @@ namespace Fenvaza.Simulator.Services.AcquisitionSimulatorService
 
             var interval = TimeSpan.FromMilliseconds(1);
 
-            startTime = DateTime.Now.TimeOfDay;
+            startTime = DateTime.UtcNow;
 
             imageResults = GetImageResults(channelsToAcquire, dataset.Results.ChannelMetadaByChannelId,
                 dataset.Results.ImageResultsByChannelId);
+            acquireFinished.Reset();
             timer = new Timer(TimerCallBack, acquireFinished, TimeSpan.Zero, interval);
 
             AcquisitionState = AcquisitionState.Acquiring;
@@ -129,13 +130,13 @@ namespace Fenvaza.Simulator.Services.AcquisitionSimulatorService
 
         public void Stop()
         {
+            imageResults = null;
             if (timer != null)
             {
                 timer.Dispose();
                 acquireFinished.Set();
             }
 
-            imageResults = null;
             EstimatedTimeLeft = EstimatedTime;
             AcquisitionState = AcquisitionState.Stopped;
         }
@@ -145,7 +146,7 @@ namespace Fenvaza.Simulator.Services.AcquisitionSimulatorService
             var wait = (AutoResetEvent) stateInfo;
             if (EstimatedTimeLeft > TimeSpan.Zero)
             {
-                EstimatedTimeLeft = (EstimatedTime + startTime) - DateTime.Now.TimeOfDay;
+                EstimatedTimeLeft = (startTime + EstimatedTime) - DateTime.UtcNow;
                 return;
             }
 
@@ -219,6 +220,7 @@ namespace Fenvaza.Simulator.Services.AcquisitionSimulatorService
 
                 ConvertTo16bit1Channel(imageFullPath);
 
+                generatedImage.Dispose();
                 simulatedImage.Dispose();
                 newBmp.Dispose();
             }
@@ -254,6 +256,7 @@ namespace Fenvaza.Simulator.Services.AcquisitionSimulatorService
             var img = Cv2.ImRead(imagePath, ImreadModes.AnyDepth);
             img.ConvertTo(img, MatType.CV_16UC1);
             img.SaveImage(imagePath);
+            img.Dispose();
         }
     }
 }

@@ -213,10 +213,10 @@ namespace Fenvaza.Simulator.Services.FenvazaSerializationService
 
         private void Serialize(object data, string path)
         {
+            var fileStream = new FileStream(path, FileMode.Create, FileAccess.Write);
             var thread = Thread.CurrentThread;
             var backupCulture = thread.CurrentCulture;
             thread.CurrentCulture = CultureInfo.InvariantCulture;
-            var fileStream = new FileStream(path, FileMode.Create, FileAccess.Write);
 
             try
             {

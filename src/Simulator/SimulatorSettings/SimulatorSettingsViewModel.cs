@@ -36,7 +36,7 @@ namespace Fenvaza.Simulator.SimulatorSettings
         {
             OpenFileDialog openFileDialog = new OpenFileDialog
             {
-                Filter = "All Graphics Types|*.bmp;*.jpg;*.jpeg;*.png;*.tif;*.tiff|" +
+                Filter = "All Graphics Types|*.bmp;*.gif;*.jpg;*.jpeg;*.png;*.tif;*.tiff|" +
                 "BMP|*.bmp|" +
                 "GIF|*.gif|" +
                 "JPG|*.jpg;*.jpeg|" +

@@ -61,15 +61,16 @@ namespace Fenvaza.Simulator
                 throw new KeyNotFoundException(string.Format("No service registered for type {0}", t));
 
             bool createdService;
-            lock (services)
-                createdService = services.ContainsKey(t);
-            if (!createdService)
+            lock (registeredServices[t])
             {
-                object service;
-                lock (registeredServices[t])
-                    service = registeredServices[t]();
                 lock (services)
-                    services[t] = service;
+                    createdService = services.ContainsKey(t);
+                if (!createdService)
+                {
+                    object service = registeredServices[t]();
+                    lock (services)
+                        services[t] = service;
+                }
             }
             T fenvazaService;
             lock (services)
@@ -82,23 +83,30 @@ namespace Fenvaza.Simulator
         {
             serviceInitializationMutex.WaitOne();
 
-            lock (registeredServices)
+            try
             {
-                foreach (KeyValuePair<Type, Func<object>> service in registeredServices)
+                lock (registeredServices)
                 {
-                    if (!services.ContainsKey(service.Key))
+                    foreach (KeyValuePair<Type, Func<object>> service in registeredServices)
                     {
-                        object s;
                         lock (service.Value)
-                            s = service.Value();
-                        lock (services)
-                            services[service.Key] = s;
+                        {
+                            if (!services.ContainsKey(service.Key))
+                            {
+                                object s = service.Value();
+                                lock (services)
+                                    services[service.Key] = s;
+                            }
+                        }
                     }
                 }
-            }
 
-            OnServicesIntitialized();
-            serviceInitializationMutex.ReleaseMutex();
+                OnServicesIntitialized();
+            }
+            finally
+            {
+                serviceInitializationMutex.ReleaseMutex();
+            }
         }
 
         public event EventHandler ServicesIntitialized;

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Fenvaza.Interface.Dataset;
 using Fenvaza.Interface.HealthCheck;
 using Fenvaza.Simulator.Services.AcquisitionSimulatorService.Ts.Fenvaza.Interface.AcquisitionSimulatorService;
@@ -27,6 +30,33 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza
 			Assert.AreEqual(new Version(1, 0, 0), about.ApplicationVersion);
 			CollectionAssert.AreEqual(new[] { "Super Sim EDS detector", "RENDARIO SuperX EDS Detector" }, about.DetectorModels);
 			Assert.AreEqual("Super Sim EDS detector", about.SelectedDetector);
+		}
+
+		[Test]
+		public void ServiceLocatorCreatesEachServiceOnceAndLetsInitializationRetryAfterAFailure()
+		{
+			var serviceLocator = new ServiceLocator();
+			var created = 0;
+			serviceLocator.RegisterService<IDisposable>(() =>
+			{
+				Interlocked.Increment(ref created);
+				Thread.Sleep(100);
+				return new MemoryStream();
+			});
+
+			var requests = Enumerable.Range(0, 2).Select(i => Task.Run(() => serviceLocator.GetService<IDisposable>())).ToArray();
+			Task.WaitAll(requests);
+
+			Assert.AreEqual(1, created);
+			Assert.AreSame(requests[0].Result, requests[1].Result);
+
+			var fails = true;
+			serviceLocator.RegisterService<IFormatProvider>(() => fails ? throw new InvalidOperationException() : CultureInfo.InvariantCulture);
+			Assert.Throws<InvalidOperationException>(serviceLocator.InitializeServices);
+			fails = false;
+
+			Assert.IsTrue(Task.Run(serviceLocator.InitializeServices).Wait(TimeSpan.FromSeconds(5)));
+			Assert.IsTrue(serviceLocator.IsServicesInitialized);
 		}
 
 		[Test]
@@ -91,6 +121,16 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza
 			Assert.IsFalse(restored.Parameters.IsValid);
 			Assert.IsFalse(restored.CanAcquire);
 			Assert.AreEqual("Dwell time must be smaller than 1s\n", restored.CanAcquireHint);
+
+			var culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+			File.Delete(SettingsFile);
+			Directory.CreateDirectory(SettingsFile);
+			((IDisposable)restoredFenvaza).Dispose();
+			var cultureAfterFailedSave = CultureInfo.CurrentCulture.Name;
+			CultureInfo.CurrentCulture = culture;
+			Directory.Delete(SettingsFile);
+			Assert.AreEqual("fr-FR", cultureAfterFailedSave);
 		}
 	}
 }

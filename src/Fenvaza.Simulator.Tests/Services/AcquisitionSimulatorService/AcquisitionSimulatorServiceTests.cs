@@ -51,6 +51,9 @@ namespace Fenvaza.Simulator.Services.AcquisitionSimulatorService
 				EstimatedTime = TimeSpan.FromMilliseconds(5)
 			};
 
+			channelsList.Clear();
+			channelMetadaByChannelId.Clear();
+			imageResultsByChannelId.Clear();
 			Guid channelId = Guid.NewGuid();
 			channelsList.Add(channelId);
 			channelMetadaByChannelId.Add(channelId,

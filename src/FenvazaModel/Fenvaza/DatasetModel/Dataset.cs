@@ -260,7 +260,7 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel
                 {
                     var identifier = Guid.NewGuid();
                     var index = results.ChannelList.Count();
-                    if (index > elements.Count - 1)
+                    while (index > elements.Count - 1)
                     {
                         index -= elements.Count;
                     }
@@ -392,6 +392,7 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel
             acquisitionReporter.AcquisitionState = AcquisitionState.Acquiring;
 
             var imageResults = AcquisitionSimulatorService.Start(channelsToAcquire, this, AcquisitionParameters, Parameters);
+            AcquisitionSimulatorService.EstimatedTimeLeftChanged -= AcquisitionSimulatorService_EstimatedTimeLeftChanged;
             if (imageResults == null)
             {
                 return imageResultIds;
@@ -399,7 +400,6 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel
           
             acquisitionReporter.AcquisitionState = AcquisitionState.Ready;
             AddImageResultsToChannels(imageResults);
-            AcquisitionSimulatorService.EstimatedTimeLeftChanged -= AcquisitionSimulatorService_EstimatedTimeLeftChanged;
             NotifyAcquisitionResultsReady();
 
             return imageResultIds;
@@ -422,7 +422,7 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel
                 var identifier = Guid.NewGuid();
 
                 var index = i;
-                if (index > elements.Count - 1)
+                while (index > elements.Count - 1)
                 {
                     index -= elements.Count;
                 }

@@ -32,6 +32,7 @@ namespace Fenvaza.Simulator.SimulatorSettings.HealthCheck
                 switch (healthCheck.Status)
                 {
                     case HealthStatus.NominalNotConnected:
+                    case HealthStatus.Nominal:
                         Hint = "";
                         break;
                     case HealthStatus.Failure:
@@ -40,7 +41,6 @@ namespace Fenvaza.Simulator.SimulatorSettings.HealthCheck
                     case HealthStatus.Warning:
                         Hint = "Please make sure the application is running and try again.";
                         break;
-                    case HealthStatus.Nominal:
                     default:
                         break;
                 }

@@ -24,12 +24,13 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel
 			var parameters = dataset.Parameters;
 
 			parameters.DwellTime.Value = 5;
-			parameters.Elements.SetElements(Enumerable.Repeat("Fe", 11).ToList());
+			parameters.Elements.SetElements(Enumerable.Repeat("Fe", 10).Append(null).ToList());
 			parameters.AcquisitionMode.Value = "Spiral";
 
 			Assert.IsFalse(dataset.CanAcquire);
 			StringAssert.Contains("Dwell time must be smaller than 1s", dataset.CanAcquireHint);
 			StringAssert.Contains("Simulator only supports up to 10 elements.", dataset.CanAcquireHint);
+			StringAssert.Contains("An element needs a name", dataset.CanAcquireHint);
 			StringAssert.Contains("Invalid acquisition mode", dataset.CanAcquireHint);
 
 			parameters.DwellTime.Value = 0.008;
@@ -147,6 +148,17 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel
 			Assert.AreEqual(AcquisitionState.Stopped, dataset.AcquisitionReporter.AcquisitionState);
 			Assert.AreEqual(0, dataset.Results.ImageResultsByChannelId.Count);
 			Assert.IsTrue(dataset.CanAcquire);
+
+			var other = fenvaza.CreateDataset(null);
+			var otherReporter = (AcquisitionReporter)other.AcquisitionReporter;
+			otherReporter.EstimatedTime = TimeSpan.FromMilliseconds(5);
+			other.Acquire(WithInputImages());
+			Assert.AreEqual(TimeSpan.FromSeconds(10), dataset.AcquisitionReporter.EstimatedTimeLeft);
+
+			ServiceLocator.Current.GetService<IAcquisitionSimulatorService>().Stop();
+			otherReporter.EstimatedTime = TimeSpan.FromMilliseconds(200);
+			other.Acquire(WithInputImages());
+			Assert.AreEqual(TimeSpan.Zero, otherReporter.EstimatedTimeLeft);
 		}
 
 		[Test]
@@ -188,6 +200,10 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel
 			dataset.Acquire(WithInputImages());
 
 			CollectionAssert.AreEqual(new[] { 6, 4, 3, 1 }, results.ChannelList.Select(id => results.ImageResultsByChannelId[id].Count()));
+
+			reporter.NumberOfChannels = 21;
+
+			Assert.AreEqual("Hydrogen", results.ChannelMetadaByChannelId[results.ChannelList.Last()].Name);
 		}
 
 		[Test]

@@ -42,6 +42,10 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.HealthCheckModel
             Assert.AreEqual(HealthStatus.Failure, fenvaza.HealthCheck.Status);
             Assert.AreEqual("Please check the FENVAZA connection and try again.", fenvaza.HealthCheck.Hint);
             CollectionAssert.AreEqual(new[] { "Status", "Hint" }, changes);
+
+            viewModel.Status = HealthStatus.Nominal;
+
+            Assert.AreEqual("", fenvaza.HealthCheck.Hint);
         }
     }
 }

@@ -50,7 +50,7 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel.ResultsModel.Image
             {
                 using (MD5 md5 = MD5.Create())
                 {
-                    md5.ComputeHash(Encoding.UTF8.GetBytes(ImagePath + Metadata?.ToString() + ChannelId.ToString() + Id.ToString()));
+                    md5.ComputeHash(Encoding.UTF8.GetBytes(ImagePath + (Metadata == null ? null : string.Join(";", Metadata)) + ChannelId.ToString() + Id.ToString()));
                     resultHash = Convert.ToBase64String(md5.Hash);
                     return resultHash;
                 }

@@ -48,7 +48,7 @@ namespace Fenvaza.Simulator.FenvazaModel.Fenvaza.DatasetModel.Parameters
             var enumeratedElements = elements.ToList();
             foreach (var element in enumeratedElements)
             {
-                if (element.Length > 2)
+                if (element?.Length > 2)
                 {
                     IsValidHint += $"'{element}' is an invalid element. No element has over 2 characters in it's name\n";
                     isValid = false;
